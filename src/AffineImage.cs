@@ -99,9 +99,10 @@ namespace ZenviNo
                                 break;
                         }
                         // Clear the dead link so the box shows it as unlinked and later runs do
-                        // not resolve it again.
+                        // not resolve it again; this run fails.
                         Linkstring0 = null;
                         UI_AffineImage.Instance.linkControls8.Text = "";
+                        return false;
                     }
                     else
                     {
@@ -297,15 +298,13 @@ namespace ZenviNo
                 // successful run status below.
                 if (intputImage != null && intputImage.IsInitialized())
                 {
-                    // Angles are folded into [0, π) before use: -0.5 becomes 2π - 0.5 ≈ 5.783,
-                    // then 5.783 % π ≈ 2.642; 4.0 becomes ≈ 10.283, then ≈ 0.858. Angles that
-                    // differ by π give the same rotation, and inputs below -2π stay negative
-                    // because C# % keeps the sign.
+                    // Angles are folded into [0, 2π) before use: -0.5 becomes 2π - 0.5 ≈ 5.783;
+                    // inputs below -2π stay negative because C# % keeps the sign.
                     pointangle += Math.PI * 2;
-                    pointangle %= Math.PI;
+                    pointangle %= Math.PI * 2;
 
                     pointtangle += Math.PI * 2;
-                    pointtangle %= Math.PI;
+                    pointtangle %= Math.PI * 2;
 
                     //放射变换矩阵复位
                     HHomMat2D  = new HHomMat2D();
@@ -319,7 +318,7 @@ namespace ZenviNo
                         // target. Wimg / 2 is integer division (641 gives 320), while Himg / 2d
                         // keeps the half. In this branch only pointangle is used, and pointx,
                         // pointy, pointtx and pointty are ignored.
-                        HHomMat2D = HHomMat2D.HomMat2dTranslate(-L_result0[0].Point.X, -Wimg / 2);
+                        HHomMat2D = HHomMat2D.HomMat2dTranslate(-L_result0[0].Point.X, -L_result0[0].Point.Y);
                         HHomMat2D = HHomMat2D.HomMat2dRotate(-pointangle,0, 0);
                         HHomMat2D = HHomMat2D.HomMat2dTranslate(Himg / 2d, Wimg / 2);
                     }
