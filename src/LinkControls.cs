@@ -19,7 +19,7 @@ namespace ZenviNo
         protected override void OnEnter(EventArgs e)
         {
             Items.Clear();
-            foreach (string link in Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).LinksOf(DataType))
+            foreach (string link in UI_Tool.M_instance.SelectedJob.LinksOf(DataType))
                 Items.Add(link);
             base.OnEnter(e);
         }

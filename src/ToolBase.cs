@@ -20,7 +20,7 @@ namespace ZenviNo
         internal Cthread GetJoeName()
         {
             return Cthread.Jobs.Find(job => job.Modules.Contains(this))
-                ?? Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text);
+                ?? UI_Tool.M_instance.SelectedJob;
         }
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace ZenviNo
             };
         }
 
-        private Cthread SelectedJob
+        internal Cthread SelectedJob
         {
             get { return Cthread.FindJobByName(jobView.SelectedNode.Text); }
         }
