@@ -128,8 +128,6 @@ namespace ZenviNo
                     }
 
                 }
-                else
-                    return false;
 
 
                 if (Linkstring1 != null)

@@ -102,6 +102,9 @@ public class AffineImageTests
         AddModule(Start());
         RunWith("输入.点集", "6", "12", "-1.5707963", "10", "10");
         Assert.Equal(new[] { 7 * 20 + 10, 10 * 20 + 10 }, WhitePixels(Output()));
+        // No point linked at all.
+        RunWith("", "6", "15", "-1.5707963", "10", "10");
+        Assert.Equal(new[] { 10 * 20 + 10, 13 * 20 + 10 }, WhitePixels(Output()));
     }
 
     [Fact]
