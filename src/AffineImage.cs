@@ -72,7 +72,7 @@ namespace ZenviNo
                 {
                     Linkstring = Machine.TranslationStr(Linkstring);
                     DataType DataType1 = UI_AffineImage.Instance.linkControls1.DataType;
-                    sender = unitCell.GeOutPutParamByName(Linkstring, DataType1);
+                    sender = unitCell.GetOutPutParamByName(Linkstring, DataType1);
                     intputImage = (HImage)sender;
                     // When the input is null, Wimg and Himg keep their values from the previous
                     // image.
@@ -86,7 +86,7 @@ namespace ZenviNo
                 {
                     Linkstring0 = Machine.TranslationStr(Linkstring0);
                     DataType DataType1 = UI_AffineImage.Instance.linkControls8.DataType;
-                    sender0 = unitCell.GeOutPutParamByName(Linkstring0, DataType1);
+                    sender0 = unitCell.GetOutPutParamByName(Linkstring0, DataType1);
                     if (sender0 == null)
                     {
                         switch (Machine.language)
@@ -134,7 +134,7 @@ namespace ZenviNo
                 {
                     Linkstring1 = Machine.TranslationStr(Linkstring1);
                     DataType DataType1 = UI_AffineImage.Instance.linkControls2.DataType;
-                    sender1 = unitCell.GeOutPutParamByName(Linkstring1, DataType1);
+                    sender1 = unitCell.GetOutPutParamByName(Linkstring1, DataType1);
                     pointx = Convert.ToDouble(sender1);
 
                 }
@@ -145,7 +145,7 @@ namespace ZenviNo
                 {
                     Linkstring2 = Machine.TranslationStr(Linkstring2);
                     DataType DataType1 = UI_AffineImage.Instance.linkControls3.DataType;
-                    sender2 = unitCell.GeOutPutParamByName(Linkstring2, DataType1);
+                    sender2 = unitCell.GetOutPutParamByName(Linkstring2, DataType1);
                     pointy = Convert.ToDouble(sender2);
 
                 }
@@ -156,7 +156,7 @@ namespace ZenviNo
                 {
                     Linkstring3 = Machine.TranslationStr(Linkstring3);
                     DataType DataType1 = UI_AffineImage.Instance.linkControls4.DataType;
-                    sender3 = unitCell.GeOutPutParamByName(Linkstring3, DataType1);
+                    sender3 = unitCell.GetOutPutParamByName(Linkstring3, DataType1);
                     pointangle = Convert.ToDouble(sender3);
 
                 }
@@ -168,7 +168,7 @@ namespace ZenviNo
                 {
                     Linkstring4 = Machine.TranslationStr(Linkstring4);
                     DataType DataType1 = UI_AffineImage.Instance.linkControls5.DataType;
-                    sender4 = unitCell.GeOutPutParamByName(Linkstring4, DataType1);
+                    sender4 = unitCell.GetOutPutParamByName(Linkstring4, DataType1);
                     pointtx = Convert.ToDouble(sender4);
 
                 }
@@ -185,7 +185,7 @@ namespace ZenviNo
                 {
                     Linkstring5 = Machine.TranslationStr(Linkstring5);
                     DataType DataType1 = UI_AffineImage.Instance.linkControls6.DataType;
-                    sender5 = unitCell.GeOutPutParamByName(Linkstring5, DataType1);
+                    sender5 = unitCell.GetOutPutParamByName(Linkstring5, DataType1);
                     pointty = Convert.ToDouble(sender5);
 
                 }
@@ -196,7 +196,7 @@ namespace ZenviNo
                 {
                     Linkstring6 = Machine.TranslationStr(Linkstring6);
                     DataType DataType1 = UI_AffineImage.Instance.linkControls7.DataType;
-                    sender6 = unitCell.GeOutPutParamByName(Linkstring6, DataType1);
+                    sender6 = unitCell.GetOutPutParamByName(Linkstring6, DataType1);
                     pointtangle = Convert.ToDouble(sender6);
 
                 }

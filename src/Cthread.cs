@@ -34,7 +34,7 @@ namespace ZenviNo
             return OutPuts.Where(output => output.Value.Item1 == dataType.ToString()).Select(output => output.Key);
         }
 
-        internal object GeOutPutParamByName(string link, DataType dataType)
+        internal object GetOutPutParamByName(string link, DataType dataType)
         {
             Tuple<string, object> output;
             return OutPuts.TryGetValue(link, out output) && output.Item1 == dataType.ToString() ? output.Item2 : null;

@@ -56,7 +56,7 @@ public class AffineImageTests
 
     private static HImageEX Output()
     {
-        return (HImageEX)Job.GeOutPutParamByName("仿射图像1.图像", DataType.HImageEX);
+        return (HImageEX)Job.GetOutPutParamByName("仿射图像1.图像", DataType.HImageEX);
     }
 
     private static byte[] Pixels(HImage image)
@@ -92,7 +92,7 @@ public class AffineImageTests
         // clockwise on screen to 3 rows below.
         Assert.Equal(new[] { 10 * 20 + 10, 13 * 20 + 10 }, WhitePixels(Output()));
         Assert.Equal(Format.Gray, Output().Format);
-        Assert.Equal(true, Job.GeOutPutParamByName("仿射图像1.模块运行状态", DataType.Bool));
+        Assert.Equal(true, Job.GetOutPutParamByName("仿射图像1.模块运行状态", DataType.Bool));
         Assert.Equal("仿射图像", Job.ResultsDic["仿射图像1"].Single().Tooltype);
     }
 
