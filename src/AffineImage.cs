@@ -63,7 +63,7 @@ namespace ZenviNo
                 // unitCell is not serialized, so after loading it is looked up again on first use.
                 if (unitCell == null)
                 {
-                    unitCell = GetJoeName();
+                    unitCell = GetJob();
                 }
 
 

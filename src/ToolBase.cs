@@ -17,7 +17,7 @@ namespace ZenviNo
         /// <summary>
         /// 找到含有本模块的流程；还未添加的模块属于选中的流程
         /// </summary>
-        internal Cthread GetJoeName()
+        internal Cthread GetJob()
         {
             return Cthread.Jobs.Find(job => job.Modules.Contains(this))
                 ?? UI_Tool.M_instance.SelectedJob;
@@ -28,7 +28,7 @@ namespace ZenviNo
         /// </summary>
         internal void AddOutPutParam(string name, string type, object value)
         {
-            GetJoeName().AddOutPut(ModuleParam.ModuleName + "." + name, type, value);
+            GetJob().AddOutPut(ModuleParam.ModuleName + "." + name, type, value);
         }
 
         public abstract bool ExeModule();
