@@ -21,7 +21,7 @@ namespace ZenviNo
         [NonSerialized]
         private Cthread unitCell;
         [NonSerialized]
-        internal HImage intputImage, hOutImage;
+        internal HImage inputImage, hOutImage;
         [NonSerialized]
         internal HImageEX  outputHImageEX;
         HHomMat2D HHomMat2D=new HHomMat2D();
@@ -73,10 +73,10 @@ namespace ZenviNo
                     Linkstring = Machine.TranslationStr(Linkstring);
                     DataType DataType1 = UI_AffineImage.Instance.linkControls1.DataType;
                     sender = unitCell.GetOutPutParamByName(Linkstring, DataType1);
-                    intputImage = (HImage)sender;
+                    inputImage = (HImage)sender;
                     // When the input is null, Wimg and Himg keep their values from the previous
                     // image.
-                    if (null != intputImage)  intputImage.GetImageSize(out Wimg, out Himg);
+                    if (null != inputImage)  inputImage.GetImageSize(out Wimg, out Himg);
 
                 }
               
@@ -210,7 +210,7 @@ namespace ZenviNo
                     // job.
                     if (unitCell.jobName == Cthread.FindJobByName(UI_Tool.M_instance.jobView.SelectedNode.Text).jobName)
                     {
-                        UI_AffineImage.Instance.hWindow_Final1.HobjectToHimage(intputImage);
+                        UI_AffineImage.Instance.hWindow_Final1.HobjectToHimage(inputImage);
                     }
                 }
               
@@ -279,7 +279,7 @@ namespace ZenviNo
                     }
                     return false;
                 }
-                if (intputImage == null)
+                if (inputImage == null)
                 {
                     switch (Machine.language)
                     {
@@ -294,7 +294,7 @@ namespace ZenviNo
                 }
                 // An uninitialized image skips the transform and output image but still reports a
                 // successful run status below.
-                if (intputImage != null && intputImage.IsInitialized())
+                if (inputImage != null && inputImage.IsInitialized())
                 {
                     // Angles are folded into [0, 2π) before use: -0.5 becomes 2π - 0.5 ≈ 5.783;
                     // inputs below -2π stay negative because C# % keeps the sign.
@@ -328,7 +328,7 @@ namespace ZenviNo
                     }
 
                     //执行仿射变换
-                    hOutImage = HHomMat2D.AffineTransImage(intputImage, "constant", "false");
+                    hOutImage = HHomMat2D.AffineTransImage(inputImage, "constant", "false");
                     if (UI_AffineImage.Instance.Visible)
                     {
                         UI_AffineImage.Instance.hWindow_Final1.HobjectToHimage(hOutImage);

@@ -80,7 +80,7 @@ public class AffineImageTests
     {
         AffineImage tool = AddModule(Start());
         Assert.Equal("输入.图像", UI_AffineImage.Instance.linkControls1.Text);
-        Assert.Equal(new[] { 6 * 20 + 12, 6 * 20 + 15 }, WhitePixels(tool.intputImage));
+        Assert.Equal(new[] { 6 * 20 + 12, 6 * 20 + 15 }, WhitePixels(tool.inputImage));
     }
 
     [Fact]
