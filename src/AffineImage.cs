@@ -265,8 +265,7 @@ namespace ZenviNo
                     return false;
                 }
 
-                bool temp = GetImage();
-                if (temp == false)
+                if (!GetImage())
                 {
                     switch (Machine.language)
                     {
